@@ -1,0 +1,89 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.SocialPlatforms;
+
+public class SplashHandler : MonoBehaviour
+{
+    void Start()
+    {
+        // The splash stays up one second before sign-in starts.
+        Invoke("GoToMenu", 1f);
+    }
+    void GoToMenu()
+    {
+        Debug.Log("Gotomenu");
+
+        if (!EasyMobile.GameServiceManager.IsInitialized())
+        {
+            Debug.Log("Not Initialized");
+            // Init starts sign-in; the menu then loads from the login handlers subscribed in
+            // OnEnable.
+            EasyMobile.GameServiceManager.Init();
+        }
+        else
+        {
+            Debug.Log("Initialized");
+            SceneManager.LoadSceneAsync("menu");
+        }
+
+    }
+    void OnEnable()
+    {
+        EasyMobile.GameServiceManager.UserLoginSucceeded += OnUserLoginSucceeded;
+        EasyMobile.GameServiceManager.UserLoginFailed += OnUserLoginFailed;
+    }
+
+    void OnDisable()
+    {
+        // Unsubscribe so the static events stop calling this disabled object.
+        EasyMobile.GameServiceManager.UserLoginSucceeded -= OnUserLoginSucceeded;
+        EasyMobile.GameServiceManager.UserLoginFailed -= OnUserLoginFailed;
+    }
+
+    void OnUserLoginSucceeded()
+    {
+        Debug.Log("User\tlogged\tin\tsuccessfully.");
+        GetUserData();
+    }
+
+    void OnUserLoginFailed()
+    {
+        Debug.Log("User\tlogin\tfailed.");
+        SceneManager.LoadScene("menu");
+    }
+    void GetUserData()
+    {
+        //High Score
+        EasyMobile.GameServiceManager.LoadLocalUserScore("Best Score", (string lName1, IScore s1) =>
+        {
+            // A null score leaves the stored value unchanged.
+            if (s1 != null)
+            {
+                PlayerPrefs.SetInt("HighScore", (int)s1.value);
+                PlayerPrefs.Save();
+            }
+        });
+
+        //Diamond
+        EasyMobile.GameServiceManager.LoadLocalUserScore("Diamond", (string lName1, IScore s1) =>
+        {
+            if (s1 != null)
+            {
+                PlayerPrefs.SetInt("Diamond", (int)s1.value);
+                PlayerPrefs.Save();
+            }
+        });
+
+        //Shield
+        EasyMobile.GameServiceManager.LoadLocalUserScore("Shield", (string lName1, IScore s1) =>
+        {
+            if (s1 != null)
+            {
+                PlayerPrefs.SetInt("Shield", (int)s1.value);
+                PlayerPrefs.Save();
+            }
+        });
+        // The menu loads without waiting for the three score callbacks above.
+        SceneManager.LoadSceneAsync("menu");
+    }
+}
