@@ -51,6 +51,7 @@ public class AdmobHandler : MonoBehaviour
 
         LoadFBInterstitial();
         LoadAdmobInterstitial();
+        RequestRewardBasedVideo();
 
 
 
