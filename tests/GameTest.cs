@@ -25,10 +25,15 @@ public abstract class GameTest : IDisposable
 	// A new process: the game's static store references start empty, as they would.
 	protected void Restart()
 	{
-		foreach (var field in new[] { "m_StoreController", "m_StoreExtensionProvider" })
-			typeof(Purchaser).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		ForgetStore();
 		UnityEngine.Random.InitState(2);
 		Host.Start(data);
+	}
+
+	protected static void ForgetStore()
+	{
+		foreach (var field in new[] { "m_StoreController", "m_StoreExtensionProvider" })
+			typeof(Purchaser).GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	public void Dispose() => Directory.Delete(data, true);
@@ -36,6 +41,8 @@ public abstract class GameTest : IDisposable
 	protected string Run(params string[] commands) => string.Join("\n", commands.Select(Host.Run));
 	protected string Output => output.ToString();
 	protected static T Find<T>(string name) where T : Component => Engine.Find<T>(name);
+	protected int Count(string line) => Output.Split(line).Length - 1;
+	protected string Banner => Output.Split('\n').Last(l => l.StartsWith("[ads] banner")).Trim();
 	protected static string TextOf(string name) => Find<Text>(name).text;
 	protected static bool Active(string name) => Find<Transform>(name).gameObject.activeInHierarchy;
 	protected static string Scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;

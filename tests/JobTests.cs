@@ -173,7 +173,7 @@ public class JobTests : GameTest
 		Assert.Contains("[ads] AdMob rewarded video shown", Output);
 		Assert.Equal(2, PlayerPrefs.GetInt("Diamond"));
 		Run("click Video");
-		Assert.Equal(1, Output.Split("AdMob rewarded video shown").Length - 1);
+		Assert.Equal(1, Count("AdMob rewarded video shown"));
 		Assert.True(Active("Dialog"));
 		Run("click CloseDialog");
 		Assert.False(Active("Dialog"));
@@ -184,13 +184,13 @@ public class JobTests : GameTest
 	{
 		Menu();
 		Run("click Play", "tap 1440 810");
-		Assert.EndsWith("[ads] banner shown", Output.Trim());
+		Assert.Equal("[ads] banner shown", Banner);
 		Assert.Equal(0, Time.timeScale);
 		Assert.Null(Find<RopeScript>("Hook(Clone)"));
 		Run("click Start");
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(Active("Start"));
-		Assert.Equal(20, Children(Blocks[0]).Count(t => t.GetComponent<BuildingHandler>() == null && t.GetComponent<OpponentObject>() == null));
+		Assert.Equal(20, Children(Blocks[0]).Count(t => t.GetComponent<OpponentObject>() == null));
 		Assert.Equal(("0", "Life: 0", "Silk: 10", "0", "0"), (TextOf("Score"), TextOf("Life"), TextOf("Silk"), TextOf("Diamond"), TextOf("Shield")));
 		Run("tap 1440 810", "wait 1");
 		Assert.True(int.Parse(TextOf("Score")) > 5);
@@ -333,17 +333,21 @@ public class JobTests : GameTest
 	[Fact]
 	public void TheBannerShowsInARunHidesElsewhereAndGoesWithTheAds()
 	{
+		Run("wait 0.5");
+		Assert.Equal("[ads] banner hidden", Banner);
 		Menu();
-		Assert.Equal(2, Output.Split("[ads] banner hidden").Length - 1);
+		Assert.Equal(2, Count("[ads] banner hidden"));
 		Run("click Play");
-		Assert.EndsWith("[ads] banner shown", Output.Trim());
-		Run("key Escape");
-		Assert.EndsWith("[ads] banner hidden", Output.Trim().Split('\n').SkipLast(1).Last(l => l.StartsWith("[ads]")) + "");
+		Assert.Equal("[ads] banner shown", Banner);
+		Run("key Escape", "wait 0.02");
+		Assert.Equal("[ads] banner hidden", Banner);
 		UnityPurchasing.MarkPaid("remove_ads_spider");
 		Run("click RemoveAds");
-		Assert.Contains("[ads] banner destroyed", Output);
-		Run("click Play");
-		Assert.DoesNotContain("banner shown", Output.Substring(Output.LastIndexOf("banner destroyed")));
+		Assert.Equal("[ads] banner destroyed", Banner);
+		Assert.Equal(1, PlayerPrefs.GetInt("RemoveAds"));
+		Assert.False(Active("RemoveAds"));
+		Run("click Play", "wait 1");
+		Assert.Equal("[ads] banner destroyed", Banner);
 	}
 }
 
