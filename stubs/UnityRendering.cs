@@ -56,8 +56,6 @@ namespace UnityEngine
 			PlayOneShot(clip);
 		}
 
-		public void Stop() => isPlaying = false;
-
 		public void PlayOneShot(AudioClip clip)
 		{
 			if (clip != null && !mute)
