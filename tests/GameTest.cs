@@ -67,6 +67,13 @@ public abstract class GameTest : IDisposable
 		Run("wait " + seconds);
 	}
 
+	// Waits clear of the point past the 0.2 s contact window, then puts the player on it.
+	protected void Touch(Vector3 position)
+	{
+		PutPlayer(position + new Vector3(0, 4), 0.3f);
+		PutPlayer(position);
+	}
+
 	protected static Transform[] Children(Transform parent) => Enumerable.Range(0, parent.childCount).Select(parent.GetChild).ToArray();
 	protected static Transform[] Blocks => Children(Find<Transform>("Game"));
 

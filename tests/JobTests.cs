@@ -222,13 +222,11 @@ public class JobTests : GameTest
 	{
 		StartRun();
 		var gem = Obstacles(1)[0].transform.position;
-		PutPlayer(gem + new Vector3(0, 4), 0.3f);
-		PutPlayer(gem);
+		Touch(gem);
 		Assert.Contains("[audio] gem_collect", Output);
 		Assert.Equal(1, PlayerPrefs.GetInt("Diamond"));
 		var bomb = Obstacles(0).Last(o => o.transform.position.y > 30).transform.position;
-		PutPlayer(bomb + new Vector3(0, 4), 0.3f);
-		PutPlayer(bomb);
+		Touch(bomb);
 		Assert.Contains("[audio] explosion", Output);
 		Assert.True(Active("Explosion"));
 		Assert.Equal(bomb.x, Find<Transform>("Explosion").position.x);

@@ -91,8 +91,7 @@ public class RuleTests : GameTest
 	{
 		StartRun();
 		var gems = Obstacles(1);
-		PutPlayer(gems[0].transform.position + new Vector3(0, 4), 0.3f);
-		PutPlayer(gems[0].transform.position);
+		Touch(gems[0].transform.position);
 		PutPlayer(gems[1].transform.position, 0.3f);
 		Assert.Equal(1, PlayerPrefs.GetInt("Diamond"));
 		Assert.False(gems[1] == null);
@@ -106,8 +105,7 @@ public class RuleTests : GameTest
 		Run("click ShieldButton");
 		Body.gravityScale = 0;
 		var bomb = Obstacles(0).Last(o => o.transform.position.y > 30).transform.position;
-		PutPlayer(bomb + new Vector3(0, 4), 0.3f);
-		PutPlayer(bomb);
+		Touch(bomb);
 		Assert.Contains("[audio] explosion", Output);
 		Assert.False(Player.IsShieldEnable());
 		Assert.True(Active("Player"));
