@@ -104,6 +104,8 @@ public class PauseHandler : MonoBehaviour {
 
     public void Hide()
     {
+        // A scale-in still running would freeze time after the panel is gone.
+        LeanTween.cancel(gameObject);
         gameObject.SetActive(false);
     }
 

@@ -287,6 +287,8 @@ public class JobTests : GameTest
 		Assert.False(Active("Pause"));
 		Run("tap 1440 810");
 		Assert.NotNull(Find<RopeScript>("Hook(Clone)"));
+		Run("click Pause", "click Play", "wait 0.3");
+		Assert.Equal(1, Time.timeScale);
 	}
 
 	[Fact]
