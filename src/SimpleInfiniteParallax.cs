@@ -38,9 +38,11 @@ public class SimpleInfiniteParallax : MonoBehaviour {
 
 		// Two copies half a width either side of center cover two widths.
 		obj1p.x = center.x + size.x/2.0f;
+		obj1p.y = center.y;
 		obj1.transform.position = obj1p;
 
 		obj2p.x = center.x - size.x/2.0f;
+		obj2p.y = center.y;
 		obj2.transform.position = obj2p;
 	}
 

@@ -325,6 +325,8 @@ public class JobTests : GameTest
 		float center = 0.5f * 100 + Mathf.Round(100 * 0.5f / 80) * 80;
 		Assert.Equal(center + 40, Find<Transform>("Layer").position.x, 3);
 		Assert.Equal(center - 40, Find<Transform>("Layer(Clone)").position.x, 3);
+		float y = Find<Transform>("Main Camera").position.y, height = 0.5f * y + Mathf.Round(y * 0.5f / 20) * 20;
+		Assert.Equal((height, height), (Find<Transform>("Layer").position.y, Find<Transform>("Layer(Clone)").position.y));
 		var bomb = Obstacles(0)[0].transform;
 		var scales = Enumerable.Range(0, 5).Select(i => { Run("wait 0.1"); return bomb.localScale.x; }).ToArray();
 		Assert.True(scales.Min() < 1 && scales.Distinct().Count() > 2);
