@@ -124,7 +124,7 @@ public class AdmobHandler : MonoBehaviour
     }
     void LoadAdmobInterstitial()
     {
-        // The ad object is built only once. After it closes, the same object is loaded again.
+        // An interstitial shows only once, so the close handler drops it and a new one is built here.
         if (interstitial == null)
             RequestInterstitial();
         interstitial.LoadAd(CreateAdRequest());
@@ -198,6 +198,8 @@ public class AdmobHandler : MonoBehaviour
 
     public void HandleInterstitialClosed(object sender, EventArgs args)
     {
+        interstitial.Destroy();
+        interstitial = null;
         LoadAdmobInterstitial();
 
 

@@ -54,24 +54,28 @@ namespace GoogleMobileAds.Api
 		public void Destroy() => Console.WriteLine("[ads] banner destroyed");
 	}
 
+	// Used once, as the SDK's is: after its show it loads nothing more.
 	public class InterstitialAd
 	{
 		public static bool fill = true;
 		public event EventHandler<EventArgs> OnAdLoaded, OnAdClosed;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		bool loaded;
+		bool loaded, shown;
 
 		public InterstitialAd(string adUnitId) { }
 
 		public void LoadAd(AdRequest request)
 		{
-			loaded = fill;
-			Console.WriteLine(fill ? "[ads] AdMob interstitial loaded" : "[ads] AdMob interstitial: no fill");
-			if (fill)
+			loaded = fill && !shown;
+			string message = shown ? "already shown" : "no fill";
+			Console.WriteLine(loaded ? "[ads] AdMob interstitial loaded" : "[ads] AdMob interstitial: " + message);
+			if (loaded)
 				OnAdLoaded?.Invoke(this, EventArgs.Empty);
 			else
-				OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+				OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = message });
 		}
+
+		public void Destroy() => Console.WriteLine("[ads] AdMob interstitial destroyed");
 
 		public bool IsLoaded() => loaded;
 
@@ -79,6 +83,7 @@ namespace GoogleMobileAds.Api
 		{
 			Console.WriteLine("[ads] AdMob interstitial shown");
 			loaded = false;
+			shown = true;
 			Engine.NextFrame(() => OnAdClosed?.Invoke(this, EventArgs.Empty));
 		}
 	}

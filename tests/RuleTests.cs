@@ -206,10 +206,12 @@ public class RuleTests : GameTest
 		AudienceNetwork.InterstitialAd.fill = false;
 		Assert.True(ads.ChooseInterstitialToShow());
 		Assert.Equal((1, 0), (Count("Audience Network interstitial shown"), Count("AdMob interstitial shown")));
-		GoogleMobileAds.Api.InterstitialAd.fill = false;
 		Run("wait 0.05");
 		Assert.True(ads.ChooseInterstitialToShow());
-		Assert.Equal((1, 1), (Count("Audience Network interstitial shown"), Count("AdMob interstitial shown")));
+		Run("wait 0.05");
+		Assert.True(ads.ChooseInterstitialToShow());
+		Assert.Equal((1, 2), (Count("Audience Network interstitial shown"), Count("AdMob interstitial shown")));
+		GoogleMobileAds.Api.InterstitialAd.fill = false;
 		Run("wait 0.05");
 		Assert.False(ads.ChooseInterstitialToShow());
 	}
