@@ -38,9 +38,10 @@ public class ThrowHook : MonoBehaviour {
 		lifeText.text = "Life: " + life;
 		silkText.text = "Silk: " + silk;
 
-		// The mouse button also maps to the first touch, so one tap throws. Taps over UI are
-		// ignored so that pressing a button never fires a rope.
-		if (Input.GetMouseButtonDown (0) && canThrow && !EventSystem.current.IsPointerOverGameObject()) {
+		// The mouse button also maps to the first touch, so one tap throws. Taps over UI, asked of
+		// the first touch or else of the mouse (-1), are ignored so that pressing a button never
+		// fires a rope.
+		if (Input.GetMouseButtonDown (0) && canThrow && !EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1)) {
 
 			
 			Vector3 pos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
@@ -63,9 +64,8 @@ public class ThrowHook : MonoBehaviour {
 
 	void FixedUpdate(){
 
-		// This uses the quaternion's z component, not an angle in degrees, so the shield only
-		// roughly counters the body's tilt.
-		shield.transform.rotation = Quaternion.Euler (0,0,-player [1].gameObject.transform.rotation.z);
+		// The shield is turned by the body's tilt in degrees, the other way.
+		shield.transform.rotation = Quaternion.Euler (0,0,-player [1].gameObject.transform.rotation.eulerAngles.z);
 
 		// The release boost is set from Throw or DestroyNode and applied once here, in the physics
 		// step. Rising speed gets a large upward push as well. When falling, only horizontal speed

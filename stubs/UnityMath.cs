@@ -51,6 +51,9 @@ namespace UnityEngine
 		// The game turns things about z alone, so x and y are left out.
 		public static Quaternion Euler(float x, float y, float z) =>
 			new Quaternion { z = MathF.Sin(z * Mathf.Deg2Rad / 2), w = MathF.Cos(z * Mathf.Deg2Rad / 2) };
+
+		// The turn about z in degrees, 0 to 360.
+		public Vector3 eulerAngles => new Vector3(0, 0, (MathF.Atan2(z, w) * 2 / Mathf.Deg2Rad + 360) % 360);
 	}
 
 	public struct Color

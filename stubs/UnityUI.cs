@@ -42,7 +42,7 @@ namespace UnityEngine.EventSystems
 	{
 		public static EventSystem current;
 		void OnEnable() { current = this; }
-		public bool IsPointerOverGameObject() => false;
+		public bool IsPointerOverGameObject(int pointerId) => false;
 	}
 }
 
