@@ -65,10 +65,8 @@ public class GameController : MonoBehaviour {
 	/// building decides when the next block is added to the right. At most two blocks are kept.
 	/// </summary>
 	void InstatiateIfNeed(){
-		Vector3 curPos = cam.gameObject.transform.position;
 		Transform cur = transform.GetChild (transform.childCount - 1);
-		string idx = cur.name;
-		int i = int.Parse (idx);
+		int i = int.Parse (cur.name);
 		Transform small = cur.GetChild(cur.childCount - 1);
 		if (cam.gameObject.transform.position.x > small.position.x - 20) {
 
@@ -84,8 +82,7 @@ public class GameController : MonoBehaviour {
 		}
 
 		Transform first = transform.GetChild (0);
-		idx = first.name;
-		int j = int.Parse (idx);
+		int j = int.Parse (first.name);
 		// Block 0 is the left edge, so nothing is added to its left.
 		if (j == 0)
 			return;

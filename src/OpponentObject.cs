@@ -25,6 +25,6 @@ public class OpponentObject : MonoBehaviour {
 
     void OnDisable()
     {
-        LeanTween.cancel(gameObject); ;
+        LeanTween.cancel(gameObject);
     }
 }
