@@ -15,9 +15,9 @@ public class BuildingHandler : MonoBehaviour {
 		// at x = -25, 0, 25, and so on.
 		for (int i = 0; i < 20 ; i++) {
 
-			GameObject prefab = Instantiate (prefabs [Random.Range (0, prefabs.Length)], transform, false);
-			prefab.name = i + string.Empty;
-			prefab.transform.localPosition = new Vector3 ((15 + 10 * index)* (i- 1), prefab.transform.position.y + 1 , prefab.transform.position.z);
+			GameObject building = Instantiate (prefabs [Random.Range (0, prefabs.Length)], transform, false);
+			building.name = i + string.Empty;
+			building.transform.localPosition = new Vector3 ((15 + 10 * index)* (i- 1), building.transform.position.y + 1 , building.transform.position.z);
 
 			if (bomb == null){
 				bomb = Resources.Load ("bomb") as GameObject;
@@ -43,7 +43,7 @@ public class BuildingHandler : MonoBehaviour {
 				else{
 					obstacle.GetComponent<OpponentObject>().SetType(0);
 				}
-				obstacle.transform.localPosition = new Vector3 ((15 + 10 * index)* (i- 1+ Random.Range(0.3f,0.6f)), Random.Range(5,35), prefab.transform.position.z);
+				obstacle.transform.localPosition = new Vector3 ((15 + 10 * index)* (i- 1+ Random.Range(0.3f,0.6f)), Random.Range(5,35), building.transform.position.z);
 				Vector3 u = Random.insideUnitCircle.normalized;
 				if (obstacle1!= null){
 					obstacle1.transform.localPosition = obstacle.transform.localPosition + u * 5;

@@ -31,10 +31,10 @@ public class GameController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		cam = Camera.main;
-		GameObject prefab = Instantiate (buildingPrefab, transform, false);
-		prefab.transform.SetAsLastSibling ();
-		prefab.name = "0";
-		prefab.GetComponent<BuildingHandler> ().GenerateBuilding(0);
+		GameObject block = Instantiate (buildingPrefab, transform, false);
+		block.transform.SetAsLastSibling ();
+		block.name = "0";
+		block.GetComponent<BuildingHandler> ().GenerateBuilding(0);
 	}
 	
 	// Update is called once per frame
@@ -67,16 +67,16 @@ public class GameController : MonoBehaviour {
 	void InstatiateIfNeed(){
 		Transform cur = transform.GetChild (transform.childCount - 1);
 		int i = int.Parse (cur.name);
-		Transform small = cur.GetChild(cur.childCount - 1);
-		if (cam.gameObject.transform.position.x > small.position.x - 20) {
+		Transform lastBuilding = cur.GetChild(cur.childCount - 1);
+		if (cam.gameObject.transform.position.x > lastBuilding.position.x - 20) {
 
-			GameObject prefab = Instantiate (buildingPrefab, transform, false);
-			prefab.transform.localPosition = small.transform.position + new Vector3(20 + i*10, -1);
-			prefab.transform.localPosition = new Vector3(prefab.transform.localPosition.x, 0, prefab.transform.localPosition.z);
-			Debug.Log (prefab.transform.position);
-			prefab.transform.SetAsLastSibling ();
-			prefab.name = (i + 1) + string.Empty;
-			prefab.GetComponent<BuildingHandler>().GenerateBuilding(i);
+			GameObject block = Instantiate (buildingPrefab, transform, false);
+			block.transform.localPosition = lastBuilding.transform.position + new Vector3(20 + i*10, -1);
+			block.transform.localPosition = new Vector3(block.transform.localPosition.x, 0, block.transform.localPosition.z);
+			Debug.Log (block.transform.position);
+			block.transform.SetAsLastSibling ();
+			block.name = (i + 1) + string.Empty;
+			block.GetComponent<BuildingHandler>().GenerateBuilding(i);
 			if (transform.childCount >= 3)
 				Destroy (transform.GetChild (0).gameObject);
 		}
@@ -86,15 +86,15 @@ public class GameController : MonoBehaviour {
 		// Block 0 is the left edge, so nothing is added to its left.
 		if (j == 0)
 			return;
-		Transform large = first.GetChild (0);
-		if (cam.gameObject.transform.position.x < large.position.x + 20) {
+		Transform firstBuilding = first.GetChild (0);
+		if (cam.gameObject.transform.position.x < firstBuilding.position.x + 20) {
 
-			GameObject prefab = Instantiate (buildingPrefab, transform, false);
-			prefab.transform.localPosition = large.transform.position + new Vector3(-20 * (15 +j*10), -1);
-			Debug.Log (prefab.transform.position);
-			prefab.transform.SetAsFirstSibling ();
-			prefab.name = (j - 1) + string.Empty;
-			prefab.GetComponent<BuildingHandler>().GenerateBuilding(j);
+			GameObject block = Instantiate (buildingPrefab, transform, false);
+			block.transform.localPosition = firstBuilding.transform.position + new Vector3(-20 * (15 +j*10), -1);
+			Debug.Log (block.transform.position);
+			block.transform.SetAsFirstSibling ();
+			block.name = (j - 1) + string.Empty;
+			block.GetComponent<BuildingHandler>().GenerateBuilding(j);
 			if (transform.childCount >= 3)
 				Destroy (transform.GetChild (transform.childCount - 1).gameObject);
 
