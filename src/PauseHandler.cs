@@ -71,7 +71,7 @@ public class PauseHandler : MonoBehaviour {
             revive.image.color = Color.white;
             revive.interactable = true;
         }
-        gem.text = "" + (int)Mathf.Pow(2, gemRevive);
+        gem.text = "" + price;
         th.CanThrow = false;
         // Only one video continue is allowed per run.
         if (videoView >= 1)

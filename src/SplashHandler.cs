@@ -42,44 +42,44 @@ public class SplashHandler : MonoBehaviour
 
     void OnUserLoginSucceeded()
     {
-        Debug.Log("User\tlogged\tin\tsuccessfully.");
+        Debug.Log("User logged in successfully.");
         GetUserData();
     }
 
     void OnUserLoginFailed()
     {
-        Debug.Log("User\tlogin\tfailed.");
+        Debug.Log("User login failed.");
         SceneManager.LoadScene("menu");
     }
     void GetUserData()
     {
         //High Score
-        EasyMobile.GameServiceManager.LoadLocalUserScore("Best Score", (string lName1, IScore s1) =>
+        EasyMobile.GameServiceManager.LoadLocalUserScore("Best Score", (string leaderboardName, IScore score) =>
         {
             // A null score leaves the stored value unchanged.
-            if (s1 != null)
+            if (score != null)
             {
-                PlayerPrefs.SetInt("HighScore", (int)s1.value);
+                PlayerPrefs.SetInt("HighScore", (int)score.value);
                 PlayerPrefs.Save();
             }
         });
 
         //Diamond
-        EasyMobile.GameServiceManager.LoadLocalUserScore("Diamond", (string lName1, IScore s1) =>
+        EasyMobile.GameServiceManager.LoadLocalUserScore("Diamond", (string leaderboardName, IScore score) =>
         {
-            if (s1 != null)
+            if (score != null)
             {
-                PlayerPrefs.SetInt("Diamond", (int)s1.value);
+                PlayerPrefs.SetInt("Diamond", (int)score.value);
                 PlayerPrefs.Save();
             }
         });
 
         //Shield
-        EasyMobile.GameServiceManager.LoadLocalUserScore("Shield", (string lName1, IScore s1) =>
+        EasyMobile.GameServiceManager.LoadLocalUserScore("Shield", (string leaderboardName, IScore score) =>
         {
-            if (s1 != null)
+            if (score != null)
             {
-                PlayerPrefs.SetInt("Shield", (int)s1.value);
+                PlayerPrefs.SetInt("Shield", (int)score.value);
                 PlayerPrefs.Save();
             }
         });
