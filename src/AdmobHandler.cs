@@ -15,11 +15,6 @@ public class AdmobHandler : MonoBehaviour
     AudienceNetwork.InterstitialAd fbInterstitialAd;
     public RewardBasedVideoAd rewardBasedVideo;
     bool isReward = false;
-    public AdmobHandler()
-    {
-
-    }
-
     public static AdmobHandler Instance {
         get {
             return instance;
@@ -214,9 +209,7 @@ public class AdmobHandler : MonoBehaviour
         // new ad into the same object.
         if (fbInterstitialAd == null)
         {
-            string placementId = string.Empty;
-
-                placementId = "FB_PLACEMENT_ID";
+            string placementId = "FB_PLACEMENT_ID";
           
 
 
