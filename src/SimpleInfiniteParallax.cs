@@ -12,8 +12,8 @@ public class SimpleInfiniteParallax : MonoBehaviour {
 	private Vector2 center;
 	private GameObject obj1;
 	private GameObject obj2;
-	private Vector2 obj1p = new Vector3();
-	private Vector2 obj2p = new Vector3();
+	private Vector2 obj1p = new Vector2();
+	private Vector2 obj2p = new Vector2();
 
 
 	private float worldScreenHeight;
@@ -33,8 +33,8 @@ public class SimpleInfiniteParallax : MonoBehaviour {
 
 	void LateUpdate() {
 
-		center.x = f(parent.transform.position.x, depth, size.x);
-		center.y = f(parent.transform.position.y, depth, size.y);
+		center.x = LayerCenter(parent.transform.position.x, depth, size.x);
+		center.y = LayerCenter(parent.transform.position.y, depth, size.y);
 
 		// Two copies half a width either side of center cover two widths.
 		obj1p.x = center.x + size.x/2.0f;
@@ -50,7 +50,7 @@ public class SimpleInfiniteParallax : MonoBehaviour {
 	/// Moves at depth times camera speed; the rounded term jumps by whole widths to stay near the
 	/// camera. p=90, d=0.5, w=20 gives 45+40=85.
 	/// </summary>
-	float f(float p, float d, float w) {
+	float LayerCenter(float p, float d, float w) {
 		return d * p + Mathf.Round(p * (1-d)/w) * w;
 	}
 }
