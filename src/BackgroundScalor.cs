@@ -13,7 +13,7 @@ public class BackgroundScalor : MonoBehaviour {
 		if(sr==null) return;
 
 		// Scale is reset first so the sprite bounds are read at unit scale.
-		transform.localScale = new Vector3 (1, 1, 1);
+		transform.localScale = Vector3.one;
 		float width = sr.sprite.bounds.size.x;
 		float height = sr.sprite.bounds.size.y;		
 

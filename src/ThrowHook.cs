@@ -178,7 +178,7 @@ public class ThrowHook : MonoBehaviour {
 		// The player is put back at height 35 above the current x, and all velocities are cleared
 		// so the old fall does not carry over.
 		player [2].gameObject.transform.position = new Vector2 (player [1].gameObject.transform.position.x, 35);
-		player [1].transform.rotation = Quaternion.Euler (0, 0, 0);
+		player [1].transform.rotation = Quaternion.identity;
 		foreach (Rigidbody2D rb in player)
 			rb.velocity = Vector2.zero;
 		canThrow = true;
